@@ -33,7 +33,7 @@ namespace MyLib.IO
                 int p = dir.Length;
                 // Drops the separator after dir; when path equals dir the result is an empty
                 // string.
-                if (path.Length > dir.Length && path[p] == '\\')
+                if (path.Length > dir.Length && path[p] == Path.DirectorySeparatorChar)
                 {
                     ++p;
                 }

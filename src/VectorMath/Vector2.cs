@@ -1,0 +1,8 @@
+namespace MyLib.VectorMath
+{
+	public struct Vector2
+	{
+		public float X;
+		public float Y;
+	}
+}
