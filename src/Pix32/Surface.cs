@@ -214,10 +214,10 @@ namespace MyLib.Pix32
             {
                 for (int x = 0; x < s.Width; ++x)
                 {
-                    var inPixel = src[x];
-                    var rightPixel = src[x + 1];
-                    var downPixel = src[x + this.Stride];
-                    var rdPixel = src[x + this.Stride + 1];
+                    var inPixel = src[2 * x];
+                    var rightPixel = src[2 * x + 1];
+                    var downPixel = src[2 * x + this.Stride];
+                    var rdPixel = src[2 * x + this.Stride + 1];
                     // Integer division truncates; the channel values 1, 1, 1, 2 average to 1.
                     dst[x].Set((inPixel.A + rightPixel.A + downPixel.A + rdPixel.A) / 4,
                                   (inPixel.R + rightPixel.R + downPixel.R + rdPixel.R) / 4,

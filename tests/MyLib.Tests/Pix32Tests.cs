@@ -76,6 +76,25 @@ namespace MyLib.Tests
         }
 
         [Fact]
+        public void BoxDownToAveragesEach2x2Block()
+        {
+            byte[] values = { 0, 0, 100, 100, 0, 0, 100, 100, 10, 20, 30, 42, 0, 0, 0, 0 };
+            var pixels = new Pixel[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                pixels[i].Set(values[i], values[i], values[i], values[i]);
+            }
+            var halved = new Pixel[2 * 2];
+            fixed (Pixel* p = pixels, h = halved)
+            {
+                new Surface(4, 4, 4, p).BoxDownTo(new Surface(2, 2, 2, h));
+            }
+            // (30 + 42) / 4 truncates to 18.
+            Assert.Equal(new[] { 0, 100, 7, 18 }, System.Array.ConvertAll(halved, x => (int)x.R));
+            Assert.Equal(new Pixel(18, 18, 18, 18), halved[3]);
+        }
+
+        [Fact]
         public void BitmapSurfaceSharesPixelsWithTheBitmap()
         {
             using (var bm = new Bitmap(2, 2, PixelFormat.Format32bppArgb))
