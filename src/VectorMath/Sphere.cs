@@ -43,9 +43,9 @@ namespace MyLib.VectorMath
 		/// <returns>True/False.</returns>
 		public bool Contains(Sphere s)
 		{
-			// Containment holds when the centre distance is at most the radius difference. This
-			// also passes when s is the larger sphere and the centres are close.
-			return (Center - s.Center).LengthSquared() <= (Radius - s.Radius) * (Radius - s.Radius);
+			// Containment holds when s is no larger and the centre distance is at most the radius
+			// difference.
+			return s.Radius <= Radius && (Center - s.Center).LengthSquared() <= (Radius - s.Radius) * (Radius - s.Radius);
 		}
 
 		/// <summary>

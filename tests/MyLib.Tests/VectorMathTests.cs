@@ -84,6 +84,21 @@ namespace MyLib.Tests
         }
 
         [Fact]
+        public void SpheresTestPointsSpheresAndBoxes()
+        {
+            var sphere = new Sphere(new Vector3(0, 0, 0), 2);
+            Assert.True(sphere.Contains(new Vector3(1, 1, 1)));
+            Assert.False(sphere.Contains(new Vector3(2, 1, 0)));
+            Assert.True(sphere.Contains(new Sphere(new Vector3(1, 0, 0), 1)));
+            Assert.False(sphere.Contains(new Sphere(new Vector3(0, 0, 0), 5)));
+
+            Assert.True(sphere.IntersectsWith(new Sphere(new Vector3(3, 0, 0), 1.5f)));
+            Assert.False(sphere.IntersectsWith(new Sphere(new Vector3(4, 0, 0), 1.5f)));
+            Assert.True(sphere.IntersectsWith(new Box3 { Min = new Vector3(1, -1, -1), Max = new Vector3(3, 1, 1) }));
+            Assert.False(sphere.IntersectsWith(new Box3 { Min = new Vector3(3, -1, -1), Max = new Vector3(4, 1, 1) }));
+        }
+
+        [Fact]
         public void SpheresAreBuiltFromBoxesTransformsAndUnions()
         {
             var fromBox = Sphere.FromBox(new Box3 { Min = new Vector3(0, 0, 0), Max = new Vector3(2, 2, 2) });
