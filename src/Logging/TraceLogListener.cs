@@ -2,7 +2,7 @@ using System.Diagnostics;
 
 namespace MyLib.Logging
 {
-    class TraceLogListener : IConcurrentLogListener
+    public class TraceLogListener : IConcurrentLogListener
     {
         public void Log(string source, LogLevel level, string message)
         {
