@@ -15,9 +15,9 @@ namespace MyLib
         public static string GetDescription(this Enum e)
         {
             // A value with no single named field (combined flags or an undefined number) yields no
-            // FieldInfo, so fi is null on the next line.
+            // FieldInfo, and then ToString() is returned.
             FieldInfo fi = e.GetType().GetField(e.ToString());
-            DescriptionAttribute attr = fi.GetCustomAttributes(typeof(DescriptionAttribute), false).FirstOrDefault() as DescriptionAttribute;
+            DescriptionAttribute attr = fi?.GetCustomAttributes(typeof(DescriptionAttribute), false).FirstOrDefault() as DescriptionAttribute;
             if (attr == null)
             {
                 return e.ToString();

@@ -27,7 +27,8 @@ namespace MyLib.IO
         {
             path = Path.GetFullPath(path);
             dir = Path.GetFullPath(dir);
-            // The prefix check is case-insensitive, and "C:\\foo" also matches "C:\\foobar".
+            // The prefix check is case-insensitive; a prefix that ends inside a name, as "C:\\foo" in
+            // "C:\\foobar", gives null.
             if (path.StartsWith(dir, StringComparison.InvariantCultureIgnoreCase))
             {
                 int p = dir.Length;
@@ -36,6 +37,10 @@ namespace MyLib.IO
                 if (path.Length > dir.Length && path[p] == Path.DirectorySeparatorChar)
                 {
                     ++p;
+                }
+                else if (path.Length > p && dir[p - 1] != Path.DirectorySeparatorChar)
+                {
+                    return null;
                 }
                 return path.Substring(p);
             }

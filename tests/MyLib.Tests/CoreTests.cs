@@ -29,6 +29,7 @@ namespace MyLib.Tests
         {
             Assert.Equal("Red apple", Fruit.Apple.GetDescription());
             Assert.Equal("Pear", Fruit.Pear.GetDescription());
+            Assert.Equal("5", ((Fruit)5).GetDescription());
         }
 
         [Fact]

@@ -121,6 +121,8 @@ namespace MyLib.Tests
             Assert.Equal(file, PathUtil.GetRelativePathToDirectory(Path.Combine(dir, file), dir));
             Assert.Equal("", PathUtil.GetRelativePathToDirectory(dir, dir));
             Assert.Null(PathUtil.GetRelativePathToDirectory(Path.GetFullPath("other"), dir));
+            Assert.Null(PathUtil.GetRelativePathToDirectory(dir + "bar", dir));
+            Assert.Equal(file, PathUtil.GetRelativePathToDirectory(Path.Combine(dir, file), dir + Path.DirectorySeparatorChar));
 
             Assert.Equal("a/b/c.txt", PathUtil.ToUriPath("a\\b\\c.txt"));
         }
