@@ -144,33 +144,33 @@ namespace MyLib.VectorMath
 
 		public bool Intersects(Sphere sphere)
 		{
-			Vector3 v1 = sphere.Center - Origin;
+			Vector3 toCenter = sphere.Center - Origin;
 			// Projects the centre offset onto the direction; this assumes Direction is unit
 			// length. Because the projection may be negative, spheres behind the origin still
 			// count as hit.
-			Vector3 v2 = Direction * Vector3.Dot(v1, Direction);
+			Vector3 projection = Direction * Vector3.Dot(toCenter, Direction);
 
-			float fDistSq = (v1 - v2).LengthSquared();
-			float fRadius = sphere.Radius * sphere.Radius;
+			float distSq = (toCenter - projection).LengthSquared();
+			float radiusSq = sphere.Radius * sphere.Radius;
 
-			return (fDistSq <= fRadius);
+			return (distSq <= radiusSq);
 		}
 
 		public bool Intersects(Sphere sphere, out float dist)
 		{
-			Vector3 v1 = sphere.Center - Origin;
-			float tca = Vector3.Dot(v1, Direction);
-			Vector3 v2 = Direction * tca;
+			Vector3 toCenter = sphere.Center - Origin;
+			float tca = Vector3.Dot(toCenter, Direction);
+			Vector3 projection = Direction * tca;
 
-			float distSq = (v1 - v2).LengthSquared();
-			float fRadius = sphere.Radius * sphere.Radius;
+			float distSq = (toCenter - projection).LengthSquared();
+			float radiusSq = sphere.Radius * sphere.Radius;
 
-			if (distSq <= fRadius)
+			if (distSq <= radiusSq)
 			{
 				// tca is the distance to the closest approach, and subtracting the half-chord
 				// gives the near surface. For example, tca 5, radius² 4, distSq 0 gives 5 - 2 = 3.
 				// The result is negative when the origin is inside.
-				dist = tca - (float)Math.Sqrt(fRadius - distSq);
+				dist = tca - (float)Math.Sqrt(radiusSq - distSq);
 				return true;
 			}
 			else
@@ -250,20 +250,20 @@ namespace MyLib.VectorMath
 			// Compute the barycentric coordinates of the closest point that meets the projection
 			Vector3 diff2;
 			Vector3.Subtract(ref Q, ref v0, out diff2);
-			float diff2XedgeSqrLength;
-			Vector3.Dot(ref diff2, ref edge1, out diff2XedgeSqrLength);
-			float diff2XE2Length;
-			Vector3.Dot(ref diff2, ref edge2, out diff2XE2Length);
+			float diff2DotE1;
+			Vector3.Dot(ref diff2, ref edge1, out diff2DotE1);
+			float diff2DotE2;
+			Vector3.Dot(ref diff2, ref edge2, out diff2DotE2);
 
 			// Solves the 2x2 system for Q - v0 = b1*edge1 + b2*edge2. The denominator is zero only
 			// for a degenerate triangle, which is already excluded above.
 			float denominator = e1DotE2 * e1DotE2 - e1SqrLength * e2SqrLength;
 
-			float b1 = (e1DotE2 * diff2XE2Length - e2SqrLength * diff2XedgeSqrLength) / denominator;
+			float b1 = (e1DotE2 * diff2DotE2 - e2SqrLength * diff2DotE1) / denominator;
 			if (b1 < 0 || b1 > 1)
 				return false;
 			
-			float b2 = (e1DotE2 * diff2XedgeSqrLength - e1SqrLength * diff2XE2Length) / denominator;
+			float b2 = (e1DotE2 * diff2DotE1 - e1SqrLength * diff2DotE2) / denominator;
 			// Q lies inside when b1 ≥ 0, b2 ≥ 0 and b1 + b2 ≤ 1.
 			if (b2 < 0 || b1 + b2 > 1)
 				return false;
