@@ -121,21 +121,21 @@ namespace MyLib.VectorMath
 		{
 			Matrix inv = Matrix.Invert(boxAffineTransform);
 
-			Ray R;
-			R.Origin = inv.Transform(Origin);
-			R.Direction = inv.TransformNormal(Direction);
+			Ray localRay;
+			localRay.Origin = inv.Transform(Origin);
+			localRay.Direction = inv.TransformNormal(Direction);
 			// Normalizing keeps the local distance in box-space units, so scaling the direction by
 			// it below gives the local hit offset.
-			R.Direction.Normalize();
+			localRay.Direction.Normalize();
 
-			if (R.Intersects(box, out dist))
+			if (localRay.Intersects(box, out dist))
 			{
-				R.Direction *= dist;
+				localRay.Direction *= dist;
 				// The local offset is mapped back through the transform so dist is measured in the
 				// caller's space. For example, a uniform scale of 2 turns a local distance of 3
 				// into 6.
-				R.Direction = boxAffineTransform.TransformNormal(R.Direction);
-				dist = R.Direction.Length();
+				localRay.Direction = boxAffineTransform.TransformNormal(localRay.Direction);
+				dist = localRay.Direction.Length();
 				return true;
 			}
 
@@ -206,13 +206,11 @@ namespace MyLib.VectorMath
 			Vector3 normal;
 			Vector3.Cross(ref edge1, ref edge2, out normal);
 
-			float rayDotNormal = 0;
-			{
-				// Degenerate triangles with collinear or coincident vertices have no normal and
-				// are rejected.
-				if (normal.X == 0 && normal.Y == 0 && normal.Z == 0)
-					return false;
-			}
+			float rayDotNormal;
+			// Degenerate triangles with collinear or coincident vertices have no normal and
+			// are rejected.
+			if (normal.X == 0 && normal.Y == 0 && normal.Z == 0)
+				return false;
 
 			Vector3 diff;
 			Vector3.Subtract(ref Origin, ref v0, out diff);
