@@ -38,7 +38,7 @@ namespace MyLib.Pix32
             // BitmapData.Stride is in bytes, while Surface stride is in pixels; 4 bytes per pixel
             // for Format32bppArgb.
             this.Stride = bd.Stride / 4;
-            this.Scan0 = (Pixel*)(void*)bd.Scan0;
+            this.Scan0 = (Pixel*)bd.Scan0;
         }
 
         /// <summary>

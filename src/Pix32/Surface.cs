@@ -71,7 +71,7 @@ namespace MyLib.Pix32
             this.Width = w;
             this.Height = h;
             this.Stride = stride;
-            this.Scan0 = (Pixel*)(void*)scan0;
+            this.Scan0 = (Pixel*)scan0;
         }
 
         /// <summary>
